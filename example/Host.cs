@@ -1,0 +1,84 @@
+using System;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+// Runs the frames, feeds the commands typed on standard input and prints what the screen shows.
+public static class Host
+{
+    public static string Start(string[] args)
+    {
+        Engine.Reset();
+        InputHandler.touch_Id = -1;
+        int seed = Array.IndexOf(args, "--seed");
+        if (seed >= 0)
+            UnityEngine.Random.InitState(int.Parse(args[seed + 1]));
+        Scenes.RegisterResources();
+        Scenes.BuildGame();
+        Engine.Run(1f);
+        return Screen();
+    }
+
+    public static string Run(string line)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        switch (words[0])
+        {
+            case "touch":
+                Input.touches = new[] { new Touch { fingerId = 0, phase = Enum.Parse<TouchPhase>(words[1], true), position = new Vector2(float.Parse(words[2]), float.Parse(words[3])) } };
+                Engine.Frame();
+                Input.touches = new Touch[0];
+                break;
+            case "wait":
+                Engine.Run(float.Parse(words[1]));
+                break;
+            default:
+                return "unknown command: " + line;
+        }
+        return Screen();
+    }
+
+    static string At(Vector3 world)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(world);
+        return Math.Round(p.x) + "," + Math.Round(p.y);
+    }
+
+    // The shape of a tetrimo from its pieces, rows from the top joined by '/'.
+    static string Shape(Tetrimo t)
+    {
+        var cells = t.tetrimoPieces.Select(p => ((int)Math.Round(p.transform.localPosition.x * 2), (int)Math.Round(-p.transform.localPosition.y * 2))).ToList();
+        int left = cells.Min(c => c.Item1), top = cells.Min(c => c.Item2);
+        int width = (cells.Max(c => c.Item1) - left) / 2 + 1, height = (cells.Max(c => c.Item2) - top) / 2 + 1;
+        return string.Join("/", Enumerable.Range(0, height).Select(r => new string(Enumerable.Range(0, width).Select(c => cells.Contains((left + 2 * c, top + 2 * r)) ? '#' : '.').ToArray())));
+    }
+
+    public static string Screen()
+    {
+        var s = new StringBuilder();
+        s.AppendLine($"score {ScoreHandler.instance.score} | {BramerexGameManager.instance.gameState} | music {(BackgroundMusic.instance.audio.isPlaying ? "playing" : "off")} | banner {(CAdMobManager.s_oAdMobManager.bannerShown ? "shown" : "hidden")}");
+        s.AppendLine("   0 1 2 3 4 5 6 7 8 9");
+        Sprite light = Resources.Load<Sprite>("fangkuai1_light");
+        for (int r = 0; r < 10; r++)
+        {
+            s.Append(r + " ");
+            for (int c = 0; c < 10; c++)
+            {
+                GridPiece p = Grid.instance.gridPieces[r * 10 + c];
+                s.Append(' ').Append(p.blockShader.enabled ? 'x' : p.isFilled && p.graphicWhenFilled.sprite == light ? '*' : p.isFilled ? '#' : '.');
+            }
+            s.AppendLine();
+        }
+        for (int i = 0; i < 3; i++)
+        {
+            TetrimoSpawnPoint point = TetrimoSpawner.instance.tetrimoSpawnPoints[i];
+            Tetrimo t = point.assignedTetrimo;
+            s.Append($"spawn {i + 1} at {At(point.transform.position)}: ");
+            s.AppendLine(t == null ? "empty" : t.name + " " + Shape(t) + (At(t.transform.position) == At(point.transform.position) ? "" : " now at " + At(t.transform.position)));
+        }
+        if (SoundsManager.instance.moveFailedSound.isPlaying)
+            s.AppendLine("sound: move failed");
+        SoundsManager.instance.moveFailedSound.Stop();
+        return s.ToString();
+    }
+}
