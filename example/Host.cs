@@ -29,6 +29,13 @@ public static class Host
                 Engine.Frame();
                 Input.touches = new Touch[0];
                 break;
+            case "button":
+                UnityEngine.UI.Button button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == words[1]);
+                if (button == null)
+                    return "no button " + words[1] + " on the screen";
+                Scenes.onClick[button]();
+                Engine.Frame();
+                break;
             case "wait":
                 Engine.Run(float.Parse(words[1]));
                 break;
@@ -59,13 +66,15 @@ public static class Host
         s.AppendLine($"score {ScoreHandler.instance.score} | {BramerexGameManager.instance.gameState} | music {(BackgroundMusic.instance.audio.isPlaying ? "playing" : "off")} | banner {(CAdMobManager.s_oAdMobManager.bannerShown ? "shown" : "hidden")}");
         s.AppendLine("   0 1 2 3 4 5 6 7 8 9");
         Sprite light = Resources.Load<Sprite>("fangkuai1_light");
+        TutorialManager tutorial = TutorialManager.instance;
+        Func<int, bool> lit = order => tutorial.isShowingTutorial && order > tutorial.tutorialShadow.SortingOrder;
         for (int r = 0; r < 10; r++)
         {
             s.Append(r + " ");
             for (int c = 0; c < 10; c++)
             {
                 GridPiece p = Grid.instance.gridPieces[r * 10 + c];
-                s.Append(' ').Append(p.blockShader.enabled ? 'x' : p.isFilled && p.graphicWhenFilled.sprite == light ? '*' : p.isFilled ? '#' : '.');
+                s.Append(' ').Append(p.blockShader.enabled ? 'x' : p.isFilled && p.graphicWhenFilled.sprite == light ? '*' : p.isFilled ? '#' : lit(p.graphicWhenFilled.sortingOrder) ? 'o' : '.');
             }
             s.AppendLine();
         }
@@ -74,7 +83,13 @@ public static class Host
             TetrimoSpawnPoint point = TetrimoSpawner.instance.tetrimoSpawnPoints[i];
             Tetrimo t = point.assignedTetrimo;
             s.Append($"spawn {i + 1} at {At(point.transform.position)}: ");
-            s.AppendLine(t == null ? "empty" : t.name + " " + Shape(t) + (At(t.transform.position) == At(point.transform.position) ? "" : " now at " + At(t.transform.position)));
+            s.Append(t == null ? "empty" : t.name + " " + Shape(t) + (At(t.transform.position) == At(point.transform.position) ? "" : " now at " + At(t.transform.position)));
+            s.AppendLine(tutorial.isShowingTutorial && !lit(point.SortingOrder) ? " (obscured)" : "");
+        }
+        if (tutorial.isShowingTutorial)
+        {
+            bool completed = tutorial.GetComponentInChildren<TutorialManagerCanvas>(true).tutorialCompletedElements.activeSelf;
+            s.AppendLine($"tutorial {tutorial.tutorialToShowIndex + 1} step {tutorial.tutorialStepToShowIndex + 1}: hand " + (tutorial.tutorialhand.GetComponent<SpriteRenderer>().color.a > 0 ? "at " + At(tutorial.tutorialhand.transform.position) : "hidden") + (completed ? "; completed! button next or skip" : "; button skip"));
         }
         if (SoundsManager.instance.moveFailedSound.isPlaying)
             s.AppendLine("sound: move failed");

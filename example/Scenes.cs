@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 // Unity's part: the assets under Resources and the two scenes, laid out as the editor would.
@@ -21,8 +22,12 @@ public static class Scenes
     static GameObject assets;
     static Sprite blank;
 
+    // What each button is wired to, as its onClick would be in the editor.
+    public static Dictionary<UnityEngine.UI.Button, System.Action> onClick = new Dictionary<UnityEngine.UI.Button, System.Action>();
+
     public static void RegisterResources()
     {
+        onClick.Clear();
         assets = new GameObject("Resources");
         assets.SetActive(false);
         blank = new Sprite { name = "blank" };
@@ -71,6 +76,50 @@ public static class Scenes
         return piece;
     }
 
+    static void Button(GameObject parent, string name, System.Action handler)
+    {
+        onClick[Child(parent, name, Vector3.zero).AddComponent<UnityEngine.UI.Button>()] = handler;
+    }
+
+    static Vector3 CellPosition(int r, int c)
+    {
+        return new Vector3(CellSize * (c - 4.5f), GridY + CellSize * (4.5f - r));
+    }
+
+    // An InspectorGrid of 10 x 10 cells, its private field set as the inspector sets it.
+    static InspectorGrid Cells(System.Func<int, int, bool> enabled)
+    {
+        var grid = new InspectorGrid { rows = 10, columns = 10 };
+        bool[] bools = new bool[100];
+        for (int i = 0; i < 100; i++)
+            bools[i] = enabled(i / 10, i % 10);
+        typeof(InspectorGrid).GetField("enabledBools", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(grid, bools);
+        return grid;
+    }
+
+    // A step: drag the tetrimo of spawn point `point` onto the cells from (r, c) to (r + rows - 1, c + columns - 1).
+    static TutorialStep Step(GameObject point, int r, int c, int rows, int columns)
+    {
+        return new TutorialStep
+        {
+            clickableSpawnPoint = point.GetComponent<TetrimoSpawnPoint>(),
+            handStartPosition = point.transform.localPosition,
+            handEndPosition = (CellPosition(r, c) + CellPosition(r + rows - 1, c + columns - 1)) / 2,
+            fillableGridPieces = Cells((i, j) => i >= r && i < r + rows && j >= c && j < c + columns),
+        };
+    }
+
+    static TutorialSettings Tutorial(GameObject completedElements, string[] tetrimoNames, System.Func<int, int, bool> filled, params TutorialStep[] steps)
+    {
+        return new TutorialSettings
+        {
+            tetrimoToSpawn = tetrimoNames.Select(n => Resources.Load<Tetrimo>("Tetrimos/" + n)).ToArray(),
+            tutorialGridPiecesConfiguration = Cells(filled),
+            tutorialSteps = steps,
+            onCompletedGraphic = Child(completedElements, "OnCompletedGraphic", Vector3.zero, typeof(RectTransform)).AddComponent<OnCompletedGraphic>(),
+        };
+    }
+
     static void Camera(GameObject root)
     {
         Child(root, "Main Camera", new Vector3(0, 0, -10)).AddComponent<Camera>();
@@ -106,9 +155,10 @@ public static class Scenes
 
         GameObject spawner = Child(root, "TetrimoSpawner", Vector3.zero);
         spawner.AddComponent<TetrimoSpawner>().scaleFactorOnSpawnPoint = 0.6f;
+        var points = new GameObject[3];
         for (int i = 0; i < 3; i++)
         {
-            GameObject point = Child(spawner, "SpawnPoint" + (i + 1), new Vector3(4.5f * (i - 1), SpawnY));
+            GameObject point = points[i] = Child(spawner, "SpawnPoint" + (i + 1), new Vector3(4.5f * (i - 1), SpawnY));
             point.AddComponent<TetrimoSpawnPoint>();
             Renderer<SpriteRenderer>(point, 5);
             point.AddComponent<BoxCollider2D>().size = new Vector2(4, 4);
@@ -125,12 +175,21 @@ public static class Scenes
         Renderer<SpriteRenderer>(hand, 60);
         GameObject shadow = Child(manager.displayObjects, "TutorialShadow", Vector3.zero);
         shadow.AddComponent<TutorialShadow>();
-        Renderer<SpriteRenderer>(shadow, 50);
+        Renderer<SpriteRenderer>(shadow, 3);
         GameObject canvas = Child(manager.displayObjects, "TutorialManagerCanvas", Vector3.zero, typeof(RectTransform));
         TutorialManagerCanvas tutorialCanvas = canvas.AddComponent<TutorialManagerCanvas>();
         tutorialCanvas.tutorialCompletedElements = Child(canvas, "TutorialCompletedElements", Vector3.zero, typeof(RectTransform));
         tutorialCanvas.tutorialCompletedElements.SetActive(false);
-        manager.tutorialsSettings = new TutorialSettings[0];
+        Button(canvas, "skip", tutorialCanvas.OnSkipButtonClick);
+        Button(tutorialCanvas.tutorialCompletedElements, "next", tutorialCanvas.OnNextStepButtonClick);
+        tutorialCanvas.nextStepButton = tutorialCanvas.tutorialCompletedElements.GetComponentInChildren<UnityEngine.UI.Button>(true);
+        manager.tutorialsSettings = new[]
+        {
+            Tutorial(tutorialCanvas.tutorialCompletedElements, new[] { "I3h", "I2h", "Dot" }, (r, c) => r == 5 && (c < 4 || c > 6) || r == 8 && c > 1,
+                Step(points[0], 5, 4, 1, 3), Step(points[1], 8, 0, 1, 2)),
+            Tutorial(tutorialCanvas.tutorialCompletedElements, new[] { "Dot", "I2h", "I3v" }, (r, c) => c == 3 && (r < 2 || r > 4),
+                Step(points[2], 2, 3, 3, 1)),
+        };
 
         GameObject gui = Child(root, "GUIManager", Vector3.zero);
         GameObject inGameGUI = Child(gui, "InGameGUI", Vector3.zero, typeof(RectTransform));

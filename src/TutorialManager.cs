@@ -360,7 +360,7 @@ public class TutorialManager : MonoBehaviour {
 
     public bool TutorialCompleted()
     {
-        return true;
+        return PlayerPrefs.GetInt(tutorialCompletedPrefString) == 1;
     }
 
 
