@@ -6,6 +6,8 @@ using UnityEngine;
 // Runs the frames, feeds the commands typed on standard input and prints what the screen shows.
 public static class Host
 {
+    static bool generator;
+
     public static string Start(string[] args)
     {
         Engine.Reset();
@@ -14,7 +16,11 @@ public static class Host
         if (seed >= 0)
             UnityEngine.Random.InitState(int.Parse(args[seed + 1]));
         Scenes.RegisterResources();
-        Scenes.BuildGame();
+        generator = args.Contains("generator");
+        if (generator)
+            Scenes.BuildGenerator();
+        else
+            Scenes.BuildGame();
         Engine.Run(1f);
         return Screen();
     }
@@ -28,6 +34,12 @@ public static class Host
                 Input.touches = new[] { new Touch { fingerId = 0, phase = Enum.Parse<TouchPhase>(words[1], true), position = new Vector2(float.Parse(words[2]), float.Parse(words[3])) } };
                 Engine.Frame();
                 Input.touches = new Touch[0];
+                break;
+            case "click":
+                Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]));
+                Input.mouseButtonDown = true;
+                Engine.Frame();
+                Input.mouseButtonDown = false;
                 break;
             case "button":
                 UnityEngine.UI.Button button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == words[1]);
@@ -60,24 +72,33 @@ public static class Host
         return string.Join("/", Enumerable.Range(0, height).Select(r => new string(Enumerable.Range(0, width).Select(c => cells.Contains((left + 2 * c, top + 2 * r)) ? '#' : '.').ToArray())));
     }
 
+    static void AppendGrid(StringBuilder s, Func<GridPiece, char> cell)
+    {
+        s.AppendLine("   0 1 2 3 4 5 6 7 8 9");
+        for (int r = 0; r < 10; r++)
+            s.AppendLine(r + "  " + string.Join(" ", Grid.instance.gridPieces.Skip(r * 10).Take(10).Select(cell)));
+    }
+
     public static string Screen()
     {
         var s = new StringBuilder();
+        if (generator)
+        {
+            s.AppendLine("cells clicked: " + string.Join(" ", UnityEngine.Object.FindObjectsOfType<TetrimoGenerator>()[0].clickedGridPieces.Select(p => p.name)));
+            AppendGrid(s, p => p.isFilled ? '#' : '.');
+            foreach (Tetrimo t in UnityEngine.Object.FindObjectsOfType<Tetrimo>())
+            {
+                BoxCollider2D box = t.GetComponent<BoxCollider2D>();
+                s.AppendLine($"{t.name} at {(Vector2)t.transform.position}: pieces {string.Join(" ", t.tetrimoPieces.Select(p => (Vector2)p.transform.localPosition))}; collider offset {box.offset} size {box.size}");
+            }
+            return s.ToString();
+        }
+
         s.AppendLine($"score {ScoreHandler.instance.score} | {BramerexGameManager.instance.gameState} | music {(BackgroundMusic.instance.audio.isPlaying ? "playing" : "off")} | banner {(CAdMobManager.s_oAdMobManager.bannerShown ? "shown" : "hidden")}");
-        s.AppendLine("   0 1 2 3 4 5 6 7 8 9");
         Sprite light = Resources.Load<Sprite>("fangkuai1_light");
         TutorialManager tutorial = TutorialManager.instance;
         Func<int, bool> lit = order => tutorial.isShowingTutorial && order > tutorial.tutorialShadow.SortingOrder;
-        for (int r = 0; r < 10; r++)
-        {
-            s.Append(r + " ");
-            for (int c = 0; c < 10; c++)
-            {
-                GridPiece p = Grid.instance.gridPieces[r * 10 + c];
-                s.Append(' ').Append(p.blockShader.enabled ? 'x' : p.isFilled && p.graphicWhenFilled.sprite == light ? '*' : p.isFilled ? '#' : lit(p.graphicWhenFilled.sortingOrder) ? 'o' : '.');
-            }
-            s.AppendLine();
-        }
+        AppendGrid(s, p => p.blockShader.enabled ? 'x' : p.isFilled && p.graphicWhenFilled.sprite == light ? '*' : p.isFilled ? '#' : lit(p.graphicWhenFilled.sortingOrder) ? 'o' : '.');
         for (int i = 0; i < 3; i++)
         {
             TetrimoSpawnPoint point = TetrimoSpawner.instance.tetrimoSpawnPoints[i];

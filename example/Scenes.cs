@@ -199,13 +199,26 @@ public static class Scenes
         GameObject sounds = Child(root, "SoundsManager", Vector3.zero);
         sounds.AddComponent<SoundsManager>().moveFailedSound = sounds.AddComponent<AudioSource>();
         GameObject music = Child(root, "BackgroundMusic", Vector3.zero);
-        AudioSource musicSource = music.AddComponent<AudioSource>();
-        musicSource.loop = true;
-        music.AddComponent<BackgroundMusic>().audio = musicSource;
+        music.AddComponent<BackgroundMusic>().audio = music.AddComponent<AudioSource>();
         Child(root, "ScoreHandler", Vector3.zero).AddComponent<ScoreHandler>();
         Child(root, "BramerexGameManager", Vector3.zero).AddComponent<BramerexGameManager>();
         Child(root, "AdMobManager", Vector3.zero).AddComponent<CAdMobManager>();
 
+        root.SetActive(true);
+        container.MoveToCenter();
+    }
+
+    public static void BuildGenerator()
+    {
+        var root = new GameObject("Generator");
+        root.SetActive(false);
+        Camera(root);
+        GridPiecesContainer container = Grid(root, Vector3.zero, 1);
+        GameObject generator = Child(root, "TetrimoGenerator", Vector3.zero);
+        TetrimoGenerator tetrimoGenerator = generator.AddComponent<TetrimoGenerator>();
+        tetrimoGenerator.seedTetrimoPiece = Piece(assets, Vector3.zero).gameObject;
+        tetrimoGenerator.generationSpot = Child(root, "GenerationSpot", new Vector3(0, -8));
+        Button(generator, "generate", tetrimoGenerator.OnGenerateButtonClick);
         root.SetActive(true);
         container.MoveToCenter();
     }

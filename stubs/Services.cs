@@ -155,7 +155,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public bool isPlaying, loop;
+        public bool isPlaying;
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
