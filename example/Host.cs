@@ -28,31 +28,38 @@ public static class Host
     public static string Run(string line)
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        switch (words[0])
+        try
         {
-            case "touch":
-                Input.touches = new[] { new Touch { fingerId = 0, phase = Enum.Parse<TouchPhase>(words[1], true), position = new Vector2(float.Parse(words[2]), float.Parse(words[3])) } };
-                Engine.Frame();
-                Input.touches = new Touch[0];
-                break;
-            case "click":
-                Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]));
-                Input.mouseButtonDown = true;
-                Engine.Frame();
-                Input.mouseButtonDown = false;
-                break;
-            case "button":
-                UnityEngine.UI.Button button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == words[1]);
-                if (button == null)
-                    return "no button " + words[1] + " on the screen";
-                Scenes.onClick[button]();
-                Engine.Frame();
-                break;
-            case "wait":
-                Engine.Run(float.Parse(words[1]));
-                break;
-            default:
-                return "unknown command: " + line;
+            switch (words[0])
+            {
+                case "touch":
+                    Input.touches = new[] { new Touch { fingerId = 0, phase = Enum.Parse<TouchPhase>(words[1], true), position = new Vector2(float.Parse(words[2]), float.Parse(words[3])) } };
+                    Engine.Frame();
+                    Input.touches = new Touch[0];
+                    break;
+                case "click":
+                    Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]));
+                    Input.mouseButtonDown = true;
+                    Engine.Frame();
+                    Input.mouseButtonDown = false;
+                    break;
+                case "button":
+                    UnityEngine.UI.Button button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == words[1]);
+                    if (button == null)
+                        return "no button " + words[1] + " on the screen";
+                    Scenes.onClick[button]();
+                    Engine.Frame();
+                    break;
+                case "wait":
+                    Engine.Run(float.Parse(words[1]));
+                    break;
+                default:
+                    return "unknown command: " + line;
+            }
+        }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+        {
+            return "bad command: " + line;
         }
         return Screen();
     }

@@ -142,6 +142,7 @@ public class TutorialManager : MonoBehaviour {
 
         
         currentShownTutorial = InitializeTutorial(startTutorialIndex);
+        tutorialStepToShowIndex = startTutorialStep;
 
 
 

@@ -50,6 +50,7 @@ public class OnCompletedGraphic : MonoBehaviour
 
             yield return new WaitForEndOfFrame();
         }
+        transform.localScale = originalScale;
 
 
     }
