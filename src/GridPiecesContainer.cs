@@ -25,7 +25,7 @@ public class GridPiecesContainer : MonoBehaviour
             average += t.transform.localPosition;
         }
 
-        average /= (float)childs.Length;
+        average /= childs.Length;
 
 
         return average;

@@ -286,7 +286,7 @@ public class TetrimoSpawner : MonoBehaviour
 
         for (int i = 0; i < spawnableTetrimos.Length; i++)
         {
-            totalWeight += (int)spawnableTetrimos[i].weight;
+            totalWeight += spawnableTetrimos[i].weight;
         }
 
         Debug.Log(totalWeight + @"//-----------------------");
