@@ -182,16 +182,16 @@ public class InputHandler : MonoBehaviour
 
         if (hit)
         {
-            var component = hit.transform.GetComponentInParent<Tetrimo>();
-            var component2 = hit.transform.GetComponent<TetrimoSpawnPoint>();
+            var tetrimoHit = hit.transform.GetComponentInParent<Tetrimo>();
+            var spawnPointHit = hit.transform.GetComponent<TetrimoSpawnPoint>();
 
-            if (component != null)
+            if (tetrimoHit != null)
             {
-                tetrimoSelected = component;
+                tetrimoSelected = tetrimoHit;
             }
-            else if (component2 != null)
+            else if (spawnPointHit != null)
             {
-                tetrimoSelected = component2.assignedTetrimo;
+                tetrimoSelected = spawnPointHit.assignedTetrimo;
                 Debug.Log("Spawn point hit");
             }
         }

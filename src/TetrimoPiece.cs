@@ -68,12 +68,12 @@ public class TetrimoPiece : MonoBehaviour
 
         foreach(GridPiece t in childs)
         {
-            float distX = Vector3.Distance(t.transform.position, transform.position);
+            float distToPiece = Vector3.Distance(t.transform.position, transform.position);
 
-            if(distX < dist)
+            if(distToPiece < dist)
             {
                 nearestGridPiece = t;
-                dist = distX;
+                dist = distToPiece;
             }
         }
 
