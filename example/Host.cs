@@ -27,41 +27,63 @@ public static class Host
 
     public static string Run(string line)
     {
-        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        Func<string> command;
         try
         {
-            switch (words[0])
-            {
-                case "touch":
-                    Input.touches = new[] { new Touch { fingerId = 0, phase = Enum.Parse<TouchPhase>(words[1], true), position = new Vector2(float.Parse(words[2]), float.Parse(words[3])) } };
-                    Engine.Frame();
-                    Input.touches = new Touch[0];
-                    break;
-                case "click":
-                    Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]));
-                    Input.mouseButtonDown = true;
-                    Engine.Frame();
-                    Input.mouseButtonDown = false;
-                    break;
-                case "button":
-                    UnityEngine.UI.Button button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == words[1]);
-                    if (button == null)
-                        return "no button " + words[1] + " on the screen";
-                    Scenes.onClick[button]();
-                    Engine.Frame();
-                    break;
-                case "wait":
-                    Engine.Run(float.Parse(words[1]));
-                    break;
-                default:
-                    return "unknown command: " + line;
-            }
+            command = Command(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries));
         }
         catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
         {
             return "bad command: " + line;
         }
-        return Screen();
+        return command == null ? "unknown command: " + line : command();
+    }
+
+    // Reads a command's words; what it gives back runs the frames and answers with the screen.
+    static Func<string> Command(string[] words)
+    {
+        switch (words[0])
+        {
+            case "touch":
+                Touch touch = new Touch { fingerId = 0, phase = Enum.Parse<TouchPhase>(words[1], true), position = new Vector2(float.Parse(words[2]), float.Parse(words[3])) };
+                return () =>
+                {
+                    Input.touches = new[] { touch };
+                    Engine.Frame();
+                    Input.touches = new Touch[0];
+                    return Screen();
+                };
+            case "click":
+                Vector3 position = new Vector3(float.Parse(words[1]), float.Parse(words[2]));
+                return () =>
+                {
+                    Input.mousePosition = position;
+                    Input.mouseButtonDown = true;
+                    Engine.Frame();
+                    Input.mouseButtonDown = false;
+                    return Screen();
+                };
+            case "button":
+                string name = words[1];
+                return () =>
+                {
+                    UnityEngine.UI.Button button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == name);
+                    if (button == null)
+                        return "no button " + name + " on the screen";
+                    Scenes.onClick[button]();
+                    Engine.Frame();
+                    return Screen();
+                };
+            case "wait":
+                float seconds = float.Parse(words[1]);
+                return () =>
+                {
+                    Engine.Run(seconds);
+                    return Screen();
+                };
+            default:
+                return null;
+        }
     }
 
     static string At(Vector3 world)
